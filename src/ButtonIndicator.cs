@@ -1,0 +1,79 @@
+using UnityEngine;
+
+using UnityEngine.UI;
+
+/// <summary>
+/// A badge on a button with a red or green background and an alert, check, or number content.
+/// </summary>
+public class ButtonIndicator : MonoBehaviour
+{
+    public const int STATE_RED = 0;
+    public const int STATE_GREEN = 1;
+    public const int STATE_DISABLED = 2;
+    
+    public const int CONTENT_STATE_ALERT = 0;
+    public const int CONTENT_STATE_CHECK = 1;
+    public const int CONTENT_STATE_NUMBER = 2;
+
+    public GameObject backgroundRed;
+    public GameObject backgroundGreen;
+
+    public GameObject contentAlert;
+    public GameObject contentCheck;
+    public GameObject contentNumber;
+
+    public void setState(int colorState, int contentState, int number = 1)
+    {
+        // A number badge showing zero hides the whole object unless it is disabled; nothing here
+        // turns it active again.
+        if(contentState == CONTENT_STATE_NUMBER && number == 0 &&
+            colorState != STATE_DISABLED)
+        {
+            gameObject.SetActive(false);
+            return;
+        }
+        if(colorState == STATE_RED)
+        {
+            backgroundRed.SetActive(true);
+            backgroundGreen.SetActive(false);
+        }
+        else if(colorState == STATE_GREEN)
+        {
+            backgroundRed.SetActive(false);
+            backgroundGreen.SetActive(true);
+        }
+        else
+        {
+            // STATE_DISABLED
+            backgroundRed.SetActive(false);
+            backgroundGreen.SetActive(false);
+            contentAlert.SetActive(false);
+            contentCheck.SetActive(false);
+            contentNumber.SetActive(false);
+        }
+        // Disabled has already hidden all content, so content is only chosen for red or green.
+        if(colorState != STATE_DISABLED)
+        {
+            if (contentState == CONTENT_STATE_ALERT)
+            {
+                contentAlert.SetActive(true);
+                contentCheck.SetActive(false);
+                contentNumber.SetActive(false);
+            }
+            else if (contentState == CONTENT_STATE_CHECK)
+            {
+                contentAlert.SetActive(false);
+                contentCheck.SetActive(true);
+                contentNumber.SetActive(false);
+            }
+            else
+            {
+                contentAlert.SetActive(false);
+                contentCheck.SetActive(false);
+                contentNumber.SetActive(true);
+                contentNumber.GetComponent<Text>().text = number.ToString();
+            }
+        }
+
+    }
+}
