@@ -1,0 +1,10 @@
+/// <summary>
+/// Advice offered to the player about a building.
+/// </summary>
+public class Adviser
+{
+    public enum AdviceType
+    {
+        UpdateWarehouse
+    }
+}

@@ -1,0 +1,7 @@
+using System;
+
+[Serializable]
+public class AnimalResultConfiguration : ItemWithCount
+{
+    public int animal_id;
+}

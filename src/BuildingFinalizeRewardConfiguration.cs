@@ -1,0 +1,7 @@
+using System;
+
+[Serializable]
+public class BuildingFinalizeRewardConfiguration : ItemWithCount
+{
+    public int building_id;
+}

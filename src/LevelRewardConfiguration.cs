@@ -1,0 +1,7 @@
+using System;
+
+[Serializable]
+public class LevelRewardConfiguration : ItemWithCount
+{
+    public int level_id;
+}

@@ -1,0 +1,8 @@
+using System;
+
+[Serializable]
+public class TreeRewardConfiguration : ItemWithCount
+{
+    public int building_id;
+    public int level;
+}

@@ -1,0 +1,8 @@
+using System;
+
+[Serializable]
+public class UserSubscription
+{
+    public int subscriptionId;
+    public int finishTime;
+}
