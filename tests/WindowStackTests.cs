@@ -1,0 +1,30 @@
+using UnityEngine;
+using Xunit;
+
+public class WindowStackTests : SceneTest
+{
+    [Fact]
+    public void SecondWindowRemembersFirstAndClosingTheLastHidesTheOverlay()
+    {
+        gui.showWindow("StorageWindow");
+        var storage = gui.GetWindow("StorageWindow").GetComponent<Window>();
+
+        storage.emptySpaceTap();
+        storage.closeWindow();
+        Assert.True(storage.gameObject.activeSelf);
+
+        gui.showWindow("WorkshopWindow");
+        var workshop = gui.GetWindow("WorkshopWindow").GetComponent<Window>();
+        Frames(3);
+        workshop.emptySpaceTap();
+
+        Assert.False(workshop.gameObject.activeSelf);
+        Assert.Same(storage.gameObject, gui.CurrentVisibleWindow);
+        Assert.Same(storage.transform, gui.transform.GetChild(gui.transform.childCount - 1));
+        Assert.True(gui.backgroundOverlay.activeSelf);
+
+        storage.closeWindow();
+        Assert.False(storage.gameObject.activeSelf);
+        Assert.False(gui.backgroundOverlay.activeSelf);
+    }
+}
