@@ -41,7 +41,8 @@ public static class Program
         Frames(1, ((TreeBuilding)tree).growTime);
         tree.ProcessTouch();
         Frames(1);
-        Console.WriteLine("Tapped " + tree.name + " when ready: picks " + ((TreeBuilding)tree).userTree.growCount
+        string stage = tree.transform.Cast<Transform>().First(child => child.gameObject.activeSelf).name;
+        Console.WriteLine("Tapped " + tree.name + " when ready: picks " + ((TreeBuilding)tree).userTree.growCount + ", now " + stage
             + ", warehouse " + string.Join(" ", game.gameState.warehouse.Select(pair => pair.Key + "x" + pair.Value)));
     }
 
