@@ -71,6 +71,7 @@ public static class Scene
 
         gui.backgroundOverlay = Node(g, "BackgroundOverlay", false);
         Sized(gui.backgroundOverlay.AddComponent<Image>(), Screen.width, Screen.height);
+        gui.backgroundOverlay.AddComponent<Button>().onClick.AddListener(() => gui.CurrentVisibleWindow.GetComponent<Window>().emptySpaceTap());
 
         BuildBankWindow(g);
         BuildBuyWindow(g);

@@ -9,21 +9,21 @@ public class WindowStackTests : SceneTest
         gui.showWindow("StorageWindow");
         var storage = gui.GetWindow("StorageWindow").GetComponent<Window>();
 
-        storage.emptySpaceTap();
+        Click(gui.transform, "BackgroundOverlay");
         storage.closeWindow();
         Assert.True(storage.gameObject.activeSelf);
 
         gui.showWindow("WorkshopWindow");
         var workshop = gui.GetWindow("WorkshopWindow").GetComponent<Window>();
         Frames(3);
-        workshop.emptySpaceTap();
+        Click(gui.transform, "BackgroundOverlay");
 
         Assert.False(workshop.gameObject.activeSelf);
         Assert.Same(storage.gameObject, gui.CurrentVisibleWindow);
         Assert.Same(storage.transform, gui.transform.GetChild(gui.transform.childCount - 1));
         Assert.True(gui.backgroundOverlay.activeSelf);
 
-        storage.closeWindow();
+        Click(gui.transform, "BackgroundOverlay");
         Assert.False(storage.gameObject.activeSelf);
         Assert.False(gui.backgroundOverlay.activeSelf);
     }
