@@ -67,7 +67,11 @@ public class GameManager : MonoBehaviour
     {
         StoreController = controller;
         purchaseInitialized = true;
+        UpdateOpenBank();
+    }
 
+    void UpdateOpenBank()
+    {
         GameObject bank = GUI.GetWindow("BankWindow");
         if (bank.activeSelf)
         {
@@ -80,6 +84,8 @@ public class GameManager : MonoBehaviour
         var specialPacks = GameConfiguration.itemPackConfiguration.list.Where(pack => pack.action_type >= 5 && pack.action_type <= 9).ToList();
         gameState.specialOffers = specialPacks.OrderBy(pack => UnityEngine.Random.Range(0f, 1f)).Take(3).ToList();
         NextSpecialOffersTime = Helpers.GetCurrentTime() + Convert.ToInt32(GameConfiguration.GetCustomVariable("special_offers_period"));
+        GUI.UpdateIndicators();
+        UpdateOpenBank();
     }
 
     public Product GetPurchaseProduct(string id)

@@ -8,10 +8,9 @@ public class BadgeTests : SceneTest
     public void BankBadgeCountsTheOffersNotBoughtWhenAWindowCloses()
     {
         var badge = gui.bankButtonIndicator;
-        gui.showWindow("StorageWindow");
-        gui.GetWindow("StorageWindow").GetComponent<Window>().closeWindow(true);
         Assert.True(badge.gameObject.activeSelf);
-        Assert.True(badge.backgroundGreen.activeSelf);
+        Assert.True(badge.backgroundGreen.activeSelf && badge.contentNumber.activeSelf);
+        Assert.False(badge.backgroundRed.activeSelf || badge.contentAlert.activeSelf || badge.contentCheck.activeSelf);
         Assert.Equal("3", badge.contentNumber.GetComponent<Text>().text);
 
         game.gameState.specialOffers.ForEach(offer => offer.IsBought = true);

@@ -134,6 +134,9 @@ public class BankTests : SceneTest
 
         Click(bank, "ContentPacks/Slot1");
         Assert.Contains("Purchase requested: " + offers[0].id, log);
+
+        Frames(1, 86400);
+        Assert.Equal(GameConfiguration.GetTranslation(game.gameState.specialOffers[0].name), Text(bank, "ContentPacks/Slot1/Header"));
     }
 
     [Fact]
