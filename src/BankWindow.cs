@@ -357,9 +357,12 @@ public class BankWindow : Window {
 
         _timer.SetActive(true);
 
-        // Reads exactly three offers; a list of one or two entries throws on the missing index.
         for (int i = 0; i < 3; i++)
         {
+            _specialOffers[i].gameObject.SetActive(i < GameManager.instance.gameState.specialOffers.Count);
+            if (i >= GameManager.instance.gameState.specialOffers.Count)
+                continue;
+
             ItemPackConfiguration itemPack = GameManager.instance.gameState.specialOffers[i];
             BankSpecialCard offer = _specialOffers[i];
 

@@ -149,6 +149,17 @@ public class BankTests : SceneTest
         Assert.False(Active(bank, "ContentPacks/Slot2/Items"));
         Assert.False(Active(bank, "ContentPacks/Slot1/Done"));
     }
+
+    [Fact]
+    public void TwoSpecialOffersHideTheThirdCard()
+    {
+        game.gameState.specialOffers.RemoveAt(2);
+        gui.showWindow("BankWindow", BankWindow.TAB_SPECIAL);
+
+        Assert.True(Active(bank, "ContentPacks/Slot2"));
+        Assert.False(Active(bank, "ContentPacks/Slot3"));
+        Assert.True(Active(bank, "ContentPacks/Timer"));
+    }
 }
 
 public class BankBeforeStoreTests : SceneTest
