@@ -24,14 +24,14 @@ public class ButtonIndicator : MonoBehaviour
 
     public void setState(int colorState, int contentState, int number = 1)
     {
-        // A number badge showing zero hides the whole object unless it is disabled; nothing here
-        // turns it active again.
+        // A number badge showing zero hides the whole object unless it is disabled.
         if(contentState == CONTENT_STATE_NUMBER && number == 0 &&
             colorState != STATE_DISABLED)
         {
             gameObject.SetActive(false);
             return;
         }
+        gameObject.SetActive(true);
         if(colorState == STATE_RED)
         {
             backgroundRed.SetActive(true);

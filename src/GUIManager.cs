@@ -111,10 +111,6 @@ public class GUIManager : MonoBehaviour
     public void UpdateIndicators()
     {
         int offersNotBought = GameManager.instance.gameState.specialOffers.Count(offer => !offer.IsBought);
-        if (offersNotBought > 0)
-        {
-            bankButtonIndicator.gameObject.SetActive(true);
-        }
         bankButtonIndicator.setState(ButtonIndicator.STATE_GREEN, ButtonIndicator.CONTENT_STATE_NUMBER, offersNotBought);
     }
 }
