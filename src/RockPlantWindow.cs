@@ -69,9 +69,13 @@ public class RockPlantWindow : Window
 	public void OnSpeedUp()
 	{
 		Debug.Log("Speed up");
-		// Setting the cooldown to now makes CanUseDoubleBonus true immediately.
-		GameManager.instance.gameState.nextRockPlantCooldown = Helpers.GetCurrentTime();
-		UpdateWindow();
+		int timeLeft = GameManager.instance.gameState.nextRockPlantCooldown - Helpers.GetCurrentTime();
+		GameManager.instance.gameState.TryToBuy(Helpers.CrystalsToCost(Helpers.GetSpeedUpCost(timeLeft)), "RockPlantWindow", "0", delegate
+		{
+			// Setting the cooldown to now makes CanUseDoubleBonus true immediately.
+			GameManager.instance.gameState.nextRockPlantCooldown = Helpers.GetCurrentTime();
+			UpdateWindow();
+		}, true);
 	}
 
 	public void OnMineClick()

@@ -206,8 +206,14 @@ public class RockPlantTests : SceneTest
         window.GetComponent<Window>().closeWindow(true);
         plant.ProcessTouch();
         Click(window, "finalizeButton");
+        Assert.False(RockPlantBonus.CanUseDoubleBonus);
+        Assert.True(gui.GetWindow("BankWindow").activeSelf);
+
+        game.gameState.warehouse[3] = 61;
+        Click(window, "finalizeButton");
         Assert.True(Active(window, "toMineButton"));
         Assert.True(RockPlantBonus.CanUseDoubleBonus);
+        Assert.Equal(1, game.gameState.GetWarehouseCount(3));
     }
 
     [Fact]
