@@ -31,7 +31,7 @@ public class Window : MonoBehaviour {
             }
             // The previous window is only recorded when it differs from this one, so reopening the
             // current window doesn't make it point back to itself.
-            if( GameManager.instance.GUI.CurrentVisibleWindow != null && GameManager.instance.GUI.CurrentVisibleWindow != gameObject ) {
+            if( GameManager.instance.GUI.CurrentVisibleWindow != gameObject ) {
                 _previousOverlayWindow = GameManager.instance.GUI.CurrentVisibleWindow;
             }
 

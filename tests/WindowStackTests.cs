@@ -26,5 +26,9 @@ public class WindowStackTests : SceneTest
         Click(gui.transform, "BackgroundOverlay");
         Assert.False(storage.gameObject.activeSelf);
         Assert.False(gui.backgroundOverlay.activeSelf);
+
+        gui.showWindow("WorkshopWindow");
+        workshop.closeWindow(true);
+        Assert.Null(gui.CurrentVisibleWindow);
     }
 }
