@@ -114,6 +114,7 @@ public class BankVipSlot : MonoBehaviour
             {
                 price.text = "empty";
                 currency.text = "$";
+                currency.gameObject.SetActive(true);
             }
 
             period.text = $" {subscription.duration} {LanguageManager.Instance.GetTextValue("event_timer_dd")}";
