@@ -54,11 +54,11 @@ public class SuitcaseWindow : Window
     public void UpdateWindow()
     {
         var suitcase = GameManager.instance.gameState.suitcaseSuperdeal;
-        countLabel.text = suitcase.CrystalsCount + "/120";
-        lockImage.gameObject.SetActive(suitcase.CrystalsCount < 60);
-        Debug.Log("Crystals percent " + (((float)suitcase.CrystalsCount / 120)));
+        countLabel.text = suitcase.CrystalsCount + "/" + SuitcaseSuperdeal.MAX_CRYSTAL_COUNT;
+        lockImage.gameObject.SetActive(suitcase.CrystalsCount < SuitcaseSuperdeal.MIN_CRYSTAL_COUNT);
+        Debug.Log("Crystals percent " + (((float)suitcase.CrystalsCount / SuitcaseSuperdeal.MAX_CRYSTAL_COUNT)));
         // Progress is a percentage of 120 crystals, e.g. 90 crystals gives 75.
-        progress.SetCurrentValue(100f * suitcase.CrystalsCount / 120);
+        progress.SetCurrentValue(100f * suitcase.CrystalsCount / SuitcaseSuperdeal.MAX_CRYSTAL_COUNT);
 
         ItemPackConfiguration configuration = GameConfiguration.GetSuitcase();
         var product = GameManager.instance.GetPurchaseProduct(configuration.id.ToString());
