@@ -136,14 +136,14 @@ public class BuyWindow : Window
     {
         //Проверка на то, что все покупки  сестем вещами - не покупается. Нужно хотябы что-то.
 
-		bool onlyStarts = true;
+		bool onlyStars = true;
         for (int i = 0; i < _items.Count; i++)
         {
             if (_items[i].item_id != 2)
-				onlyStarts = false;
+				onlyStars = false;
         }
 
-		if (onlyStarts)
+		if (onlyStars)
 			return false;
 
         //если с первой покупки на рекламу прошло больше суток, счиающик сбрасывается

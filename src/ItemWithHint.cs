@@ -215,7 +215,7 @@ public class ItemWithHint : MonoBehaviour
 
 			// Pivots paired by index with positions; both lists must stay in the same order and
 			// have the same length.
-			var ss = new List<Vector2>
+			var pivots = new List<Vector2>
 			{
 				new Vector2(0.5f, 0),
 				new Vector2(0.5f, 1),
@@ -235,14 +235,14 @@ public class ItemWithHint : MonoBehaviour
 				// Each candidate places the hint's matching pivot on that point, so the hint
 				// extends away from the item; pivot (0.5, 0) at the bottom middle puts the hint
 				// above.
-				_hintPanel.GetComponent<RectTransform>().pivot = ss[i]; //put anchor on button itself
+				_hintPanel.GetComponent<RectTransform>().pivot = pivots[i]; //put anchor on button itself
 				_hintPanel.transform.localPosition = Helpers.ConvertLocalGUIPointInObjectToOtherObject(_rect.transform.parent, positions[i] + _rect.transform.localPosition, GameManager.instance.GUI.gameObject);
 
-				var corners2 = new Vector3[4];
-				_hintPanel.GetComponent<RectTransform>().GetWorldCorners(corners2); //Gets the 4 corners of the rect in world space. Bottom Left, Top Left, Top Right, Bottom Right
+				var panelCorners = new Vector3[4];
+				_hintPanel.GetComponent<RectTransform>().GetWorldCorners(panelCorners); //Gets the 4 corners of the rect in world space. Bottom Left, Top Left, Top Right, Bottom Right
 				// A placement is kept only if all four world corners map inside the screen rect;
 				// if none of the eight fit, the last one tried (the bottom-right corner) stays.
-				int cornersVisible = corners2.Select(t => Camera.main.WorldToScreenPoint(t)).Count(tempScreenSpaceCorner => screenBounds.Contains(tempScreenSpaceCorner)); //Transforms the corners from World Space to Screen Space and check if they're within the screen bounds
+				int cornersVisible = panelCorners.Select(t => Camera.main.WorldToScreenPoint(t)).Count(tempScreenSpaceCorner => screenBounds.Contains(tempScreenSpaceCorner)); //Transforms the corners from World Space to Screen Space and check if they're within the screen bounds
 
 				if (cornersVisible == 4)
 				{

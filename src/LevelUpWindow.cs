@@ -49,8 +49,8 @@ public class LevelUpWindow : Window
 		var rewardsObjects = new List<object>();
 
 		var newObjects = Helpers.GetAllItemsWithFieldValueFromList<ItemConfiguration>(GameConfiguration.items.list, "level", levelConfiguration.id);
-		var newBildings = (from building in GameConfiguration.buildings.list where building.user_level == levelConfiguration.id && building.level == 1 select building).ToList();
-		var rewardObjects = Helpers.GetAllItemsWithFieldValueFromList<LevelRewardConfiguration>(GameConfiguration.levelRewardConfiguration.list, "level_id", levelConfiguration.id);
+		var newBuildings = (from building in GameConfiguration.buildings.list where building.user_level == levelConfiguration.id && building.level == 1 select building).ToList();
+		var levelRewards = Helpers.GetAllItemsWithFieldValueFromList<LevelRewardConfiguration>(GameConfiguration.levelRewardConfiguration.list, "level_id", levelConfiguration.id);
 
 		// Needs an entry for the previous level id; this throws if it is missing.
 		var prevLevelConfiguration = GameConfiguration.levels.dict[levelConfiguration.id - 1];
@@ -67,7 +67,7 @@ public class LevelUpWindow : Window
 			}
 		}
 
-		foreach (var building in newBildings)
+		foreach (var building in newBuildings)
 		{
 			// Type 3 buildings unlocked from level 3 onward each queue a hero quest for a random
 			// hero.
@@ -137,19 +137,19 @@ public class LevelUpWindow : Window
 			}
 		}
 
-		foreach (var rewardObject in rewardObjects)
+		foreach (var levelReward in levelRewards)
 		{
-			var rewardObjectRef = GameConfiguration.GetItem(rewardObject.item_id);
-			if (!rewards.ContainsKey(rewardObjectRef.IconName))
+			var rewardItem = GameConfiguration.GetItem(levelReward.item_id);
+			if (!rewards.ContainsKey(rewardItem.IconName))
 			{
 				// Reward-only items are not marked new; if one is already listed, counts add up,
 				// e.g. 2 + 3 shows "+5".
-				rewards[rewardObjectRef.IconName] = new KeyValuePair<bool, int>(false, rewardObject.item_count);
-				rewardsObjects.Add(rewardObjectRef);
+				rewards[rewardItem.IconName] = new KeyValuePair<bool, int>(false, levelReward.item_count);
+				rewardsObjects.Add(rewardItem);
 			}
 			else
 			{
-				rewards[rewardObjectRef.IconName] = new KeyValuePair<bool, int>(rewards[rewardObjectRef.IconName].Key, rewards[rewardObjectRef.IconName].Value + rewardObject.item_count);
+				rewards[rewardItem.IconName] = new KeyValuePair<bool, int>(rewards[rewardItem.IconName].Key, rewards[rewardItem.IconName].Value + levelReward.item_count);
 			}
 		}
 
@@ -209,7 +209,7 @@ public class LevelUpWindow : Window
 
 		// Grants the level's rewards to the player; building and unlock entries are only shown,
 		// not added.
-		GameManager.instance.gameState.AddItems(rewardObjects, "Unknown", 0, false);
+		GameManager.instance.gameState.AddItems(levelRewards, "Unknown", 0, false);
 
 		AnalyticsProcessor.TrackLevelUp();
 	}

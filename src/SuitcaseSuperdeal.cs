@@ -59,7 +59,7 @@ public class SuitcaseSuperdeal
    {
       get
       {
-         return countProbabilities.Select( countProbabilitiy => countProbabilitiy.probability).ToList();
+         return countProbabilities.Select( countProbability => countProbability.probability).ToList();
       }
    }
    
