@@ -377,8 +377,6 @@ public class BankWindow : Window {
                 Button button = offer.GetComponent<Button>();
 
                 button.onClick.AddListener(() => {
-                    List<ItemPackResultConfiguration> itemPackResults = GameConfiguration.GetItemPackResultConfigurations(itemPack.id);
-
                     if (GameManager.instance.StoreController != null)
                     {
                         GameManager.instance.StoreController.InitiatePurchase(itemPack.id.ToString());

@@ -53,7 +53,7 @@ public class RockPlantBonus
 		get
 		{
 			// specific_1 is a percent cut, so 20 gives 0.8 and SpeedUpProduction(100) returns 80.
-			return HasRockPlant ? (1.0f - (float)RockPlant.configuration.specific_1 / 100.0f) : 1.0f;
+			return HasRockPlant ? (1.0f - RockPlant.configuration.specific_1 / 100.0f) : 1.0f;
 		}
 	}
 

@@ -133,8 +133,8 @@ public class TreeBuilding : Building
         stateReady.SetActive(false);
         stateDead.SetActive(false);
 
-        float growTimeInSeconds = (float)(userTree.finishTime - userTree.startTime);
-        float growSecondsOnCurrentIteration = (float)(Helpers.GetCurrentTime() - userTree.startTime);
+        float growTimeInSeconds = userTree.finishTime - userTree.startTime;
+        float growSecondsOnCurrentIteration = Helpers.GetCurrentTime() - userTree.startTime;
 
         // The first growth goes through three stages in thirds; regrowth after a pick starts at
         // stage two and splits in halves. Example: with 900 seconds, stage one is shown below 300,

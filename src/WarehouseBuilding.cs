@@ -117,7 +117,7 @@ public class WarehouseBuilding : Building
             {
                 // Random.Range with ints excludes the upper bound, so only "animation1" or
                 // "animation2" is played.
-                _currentAnimationObject.GetComponent<SkeletonAnimation>().state.SetAnimation(0, "animation" + UnityEngine.Random.Range(1, 3), false);
+                _currentAnimationObject.state.SetAnimation(0, "animation" + UnityEngine.Random.Range(1, 3), false);
             }
             yield return new WaitForSeconds(UnityEngine.Random.Range(3f, 5f));
         }

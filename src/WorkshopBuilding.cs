@@ -58,13 +58,11 @@ public class WorkshopBuilding : Building
 
             };
 
-            List<ItemWithCount> crystalReward = rewards;
-
-            GameManager.instance.gameState.TryToCollect(crystalReward, "Unknown", 0, delegate
+            GameManager.instance.gameState.TryToCollect(rewards, "Unknown", 0, delegate
                                                         {
                 SoundPlayer.instance.PlayStarSound();
 
-                FlyingIcon.AnimateIcons(crystalReward, this.transform);
+                FlyingIcon.AnimateIcons(rewards, this.transform);
                 // A new item is generated only after a successful collect, which also starts the
                 // next craft.
                 WorkshopBonus.GenerateNewItem();
