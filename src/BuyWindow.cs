@@ -74,7 +74,7 @@ public class BuyWindow : Window
             newItem.GetComponent<Image>().sprite = GameManager.instance.GetImage(GameConfiguration.GetItem(_items[i].item_id).IconName);
             newItem.transform.Find("Text").GetComponent<Text>().text = _items[i].item_count.ToString();
 
-            newItem.GetComponent<ItemWithHint>().Init(GameConfiguration.GetItem(_items[i].item_id), newItem.GetComponent<RectTransform>());;
+            newItem.GetComponent<ItemWithHint>().Init(GameConfiguration.GetItem(_items[i].item_id), newItem.GetComponent<RectTransform>());
         }
 
         _countLabel.text = Helpers.GetItemsCost(_items).ToString();
